@@ -9,7 +9,6 @@ using Blazored.LocalStorage;
 using SoldeLor.Client.Services.AuthService;
 using CoreCommon;
 using SoldeLor.Shared.GE.DTO;
-using SoldeLor.Shared.Authorization;
 using DevExpress.Blazor;
 
 namespace SoldeLor.Client.Pages

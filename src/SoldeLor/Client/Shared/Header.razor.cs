@@ -127,7 +127,18 @@ public class Header : ComponentBase
         builder.AddAttribute(45, "NotAuthorized", notAuthorized);
         builder.CloseComponent();
 
+        builder.OpenComponent<ThemeSwitcherToggleButton>(55);
+        builder.AddAttribute(56, "Active", _themeSwitcherShown);
+        builder.AddAttribute(57, "ActiveChanged", EventCallback.Factory.Create<bool>(this, value => _themeSwitcherShown = value));
+        builder.CloseComponent();
         builder.CloseElement();
+
+        builder.OpenComponent<ThemeSwitcherSideView>(58);
+        builder.AddAttribute(59, "Visible", _themeSwitcherShown);
+        builder.AddAttribute(60, "VisibleChanged", EventCallback.Factory.Create<bool>(this, value => _themeSwitcherShown = value));
+        builder.AddAttribute(61, "ActiveTheme", _activeTheme);
+        builder.AddAttribute(62, "ActiveThemeChanged", EventCallback.Factory.Create<ThemeItem>(this, value => _activeTheme = value));
+        builder.CloseComponent();
     }
 
     async Task OnToggleClick()
