@@ -5,7 +5,9 @@ using Blazored.LocalStorage;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.AspNetCore.Authorization;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.DependencyInjection.Extensions;
 using SoldeLor.Client.Services.AuthService;
 using SoldeLor.Shared.GE.DTO;
 
@@ -30,6 +32,7 @@ public class ClientContext : BunitContext
     public ClientContext()
     {
         JSInterop.Mode = JSRuntimeMode.Loose;
+        Services.RemoveAll<IAuthorizationService>(); // bUnit's placeholder would shadow the real one
         Program.AddServices(Services);
         Services.AddSingleton<ILocalStorageService>(Storage);
         Services.AddSingleton(Server.CreateClient());
