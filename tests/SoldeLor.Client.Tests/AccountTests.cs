@@ -39,7 +39,7 @@ public class AccountTests
         cut.WaitForAssertion(() => Assert.Contains("Su cuenta ha sido creada.", cut.Markup));
         Assert.StartsWith("http://localhost/verify/", ClientContext.MailedLink(email, "verify"));
         Accept(cut);
-        Assert.Equal("http://localhost/login", ctx.Get<NavigationManager>().Uri);
+        cut.WaitForAssertion(() => Assert.Equal("http://localhost/login", ctx.Get<NavigationManager>().Uri));
     }
 
     [Fact]
@@ -85,9 +85,9 @@ public class AccountTests
         Type(cut, "Contraseña", "Secreta1");
         cut.Find("form").Submit();
 
-        cut.WaitForAssertion(() => Assert.Contains($"Hola, {email}!", cut.Markup));
+        cut.WaitForAssertion(() => Assert.Equal("http://localhost/Admin/changepassword", ctx.Get<NavigationManager>().Uri));
+        Assert.Contains($"Hola, {email}!", cut.Markup);
         Assert.True(ctx.Storage.Items.ContainsKey("authToken"));
-        Assert.Equal("http://localhost/Admin/changepassword", ctx.Get<NavigationManager>().Uri);
     }
 
     [Theory]

@@ -29,6 +29,8 @@ public class ClientContext : BunitContext
 
     public MemoryLocalStorage Storage { get; } = new();
 
+    static ClientContext() => DefaultWaitTimeout = TimeSpan.FromSeconds(10);
+
     public ClientContext()
     {
         JSInterop.Mode = JSRuntimeMode.Loose;

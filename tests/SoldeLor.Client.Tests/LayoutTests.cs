@@ -36,9 +36,9 @@ public class LayoutTests
         Assert.DoesNotContain("display: none", sidebar());
 
         cut.Find(".navbar-toggler").Click();
-        Assert.Contains("display: none", sidebar());
+        cut.WaitForAssertion(() => Assert.Contains("display: none", sidebar()));
         cut.Find(".navbar-toggler").Click();
-        Assert.DoesNotContain("display: none", sidebar());
+        cut.WaitForAssertion(() => Assert.DoesNotContain("display: none", sidebar()));
     }
 
     [Fact]
@@ -51,7 +51,7 @@ public class LayoutTests
         cut.WaitForAssertion(() => Assert.Contains("sidebar collapse", cut.Markup));
 
         cut.Find(".navbar-toggler").Click();
-        Assert.Contains("sidebar expand", cut.Markup);
+        cut.WaitForAssertion(() => Assert.Contains("sidebar expand", cut.Markup));
         ctx.Get<NavigationManager>().NavigateTo("Tableros/1");
         cut.WaitForAssertion(() => Assert.Contains("sidebar collapse", cut.Markup));
     }
