@@ -7,18 +7,13 @@ public class DxLayoutBreakpoint : ComponentBase, IAsyncDisposable
 {
     [Inject] private IJSRuntime JS { get; set; }
     [Parameter] public int? MaxWidth { get; set; }
-    [Parameter] public int? MinWidth { get; set; }
     [Parameter] public bool IsActive { get; set; }
     [Parameter] public EventCallback<bool> IsActiveChanged { get; set; }
 
     private IJSObjectReference module;
     private DotNetObjectReference<DxLayoutBreakpoint> self;
 
-    private string Query => string.Join(" and ", new[]
-    {
-        MinWidth is int min ? $"(min-width: {min}px)" : null,
-        MaxWidth is int max ? $"(max-width: {max}px)" : null,
-    }.Where(q => q != null).DefaultIfEmpty("all"));
+    private string Query => MaxWidth is int max ? $"(max-width: {max}px)" : "all";
 
     protected override async Task OnAfterRenderAsync(bool firstRender)
     {

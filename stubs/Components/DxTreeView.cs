@@ -12,7 +12,8 @@ public class DxTreeView : ComponentBase
     [Parameter] public string CssClass { get; set; }
     [Parameter] public int FilterMinLength { get; set; }
     [Parameter] public bool ShowFilterPanel { get; set; }
-    [Parameter] public NavigationFilterMode FilterMode { get; set; } = NavigationFilterMode.EntireBranch;
+    /// <summary>Only ParentBranch: a match keeps its subtree and its ancestors.</summary>
+    [Parameter] public NavigationFilterMode FilterMode { get; set; }
     [Parameter] public string FilterString { get; set; }
     [Parameter] public EventCallback<string> FilterStringChanged { get; set; }
     [Parameter] public RenderFragment DataMappings { get; set; }
@@ -55,18 +56,13 @@ public class DxTreeView : ComponentBase
 
     private bool Matches(Node n) => n.Text?.Contains(FilterString, StringComparison.OrdinalIgnoreCase) == true;
 
-    /// <summary>Applies the filter: a matching node keeps its subtree, its ancestors stay visible (Nodes mode lists matches flat).</summary>
+    /// <summary>Applies the filter: a matching node keeps its subtree, its ancestors stay visible.</summary>
     private List<Node> Filter(IEnumerable<Node> nodes)
     {
         var result = new List<Node>();
         foreach (var n in nodes)
         {
-            if (FilterMode == NavigationFilterMode.Nodes)
-            {
-                if (Matches(n)) result.Add(new Node { Text = n.Text, Url = n.Url });
-                result.AddRange(Filter(n.Children));
-            }
-            else if (Matches(n)) result.Add(n);
+            if (Matches(n)) result.Add(n);
             else
             {
                 var children = Filter(n.Children);
