@@ -62,8 +62,7 @@ public class AccountTests
     public async Task Verify_accepts_a_token_once()
     {
         using var ctx = new ClientContext();
-        string email = ClientContext.NewEmail();
-        await ctx.Get<IAuthService>().Register(new UserRegister { Email = email, Password = "Secreta1", ConfirmPassword = "Secreta1", URL = "http://localhost/" });
+        string email = await ctx.CreateAccount(verified: false);
         string token = ClientContext.MailedLink(email, "verify").Split('/').Last();
         Assert.False(await CanLogIn(ctx, email, "Secreta1"));
 
@@ -111,11 +110,7 @@ public class AccountTests
     public async Task Login_refusal_shows_the_server_message_and_stores_nothing(bool verified, string password, string message)
     {
         using var ctx = new ClientContext();
-        string email = ClientContext.NewEmail();
-        if (verified)
-            email = await ctx.CreateAccount();
-        else
-            await ctx.Get<IAuthService>().Register(new UserRegister { Email = email, Password = "Secreta1", ConfirmPassword = "Secreta1", URL = "http://localhost/" });
+        string email = await ctx.CreateAccount(verified: verified);
         var cut = ctx.Render<Login>();
         Type(cut, "Correo electrónico", email);
         Type(cut, "Contraseña", password);

@@ -53,13 +53,14 @@ public class ClientContext : BunitContext
 
     public static string NewEmail() => $"u{Guid.NewGuid():N}@example.com";
 
-    /// <summary>Registers and verifies an account through the client's AuthService.</summary>
-    public async Task<string> CreateAccount(string password = "Secreta1")
+    /// <summary>Registers an account through the client's AuthService and, unless told not to, verifies it.</summary>
+    public async Task<string> CreateAccount(string password = "Secreta1", bool verified = true)
     {
         string email = NewEmail();
         var auth = Get<IAuthService>();
         await auth.Register(new UserRegister { Email = email, Password = password, ConfirmPassword = password, URL = "http://localhost/" });
-        await auth.Verify(MailedLink(email, "verify").Split('/').Last());
+        if (verified)
+            await auth.Verify(MailedLink(email, "verify").Split('/').Last());
         return email;
     }
 
