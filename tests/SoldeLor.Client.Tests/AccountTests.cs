@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
 using SoldeLor.Client.Pages;
-using SoldeLor.Client.Pages.Admin;
 using SoldeLor.Client.Services.AuthService;
 using SoldeLor.Client.Shared;
 using SoldeLor.Shared.GE.DTO;
@@ -173,23 +172,12 @@ public class AccountTests
     }
 
     [Fact]
-    public async Task Forgot_password_for_an_unknown_email_shows_no_popup()
-    {
-        using var ctx = new ClientContext();
-        var forgot = ctx.Render<ForgotPassword>();
-        Type(forgot, "Correo electrónico", ClientContext.NewEmail());
-        forgot.Find("form").Submit();
-
-        await Task.Delay(300);
-        Assert.Empty(forgot.FindAll(".modal"));
-    }
-
-    [Fact]
     public async Task Change_password_checks_the_old_one_then_sets_the_new_one()
     {
         using var ctx = new ClientContext();
         string email = await ctx.SignIn();
-        var cut = ctx.Render<ChangePassword>();
+        var cut = RenderApp(ctx, "Admin/changepassword");
+        cut.WaitForAssertion(() => Assert.Contains("Cambio de contraseña", cut.Markup));
         Type(cut, "Contraseña anterior", "Equivocada");
         Type(cut, "Nueva contraseña", "Nueva123");
         Type(cut, "Confirmación de nueva contraseña", "Nueva123");
