@@ -1,4 +1,4 @@
-// Stand-in for DevExpress Blazor's DxCheckBox<T> (not served here): a bootstrap checkbox input.
+// Stand-in for DevExpress Blazor's DxCheckBox<T> (not served here): a bootstrap checkbox input and a label holding its child content.
 using Microsoft.AspNetCore.Components.Rendering;
 
 namespace DevExpress.Blazor;
@@ -8,6 +8,7 @@ public class DxCheckBox<T> : ComponentBase
     [Parameter] public string InputId { get; set; }
     [Parameter] public T Checked { get; set; }
     [Parameter] public EventCallback<T> CheckedChanged { get; set; }
+    [Parameter] public RenderFragment ChildContent { get; set; }
 
     protected override void BuildRenderTree(RenderTreeBuilder b)
     {
@@ -17,6 +18,11 @@ public class DxCheckBox<T> : ComponentBase
         b.AddAttribute(3, "class", "form-check-input");
         b.AddAttribute(4, "checked", Equals(Checked, true));
         b.AddAttribute(5, "onchange", EventCallback.Factory.Create<ChangeEventArgs>(this, OnChange));
+        b.CloseElement();
+        b.OpenElement(6, "label");
+        b.AddAttribute(7, "for", InputId);
+        b.AddAttribute(8, "class", "form-check-label");
+        b.AddContent(9, ChildContent);
         b.CloseElement();
     }
 

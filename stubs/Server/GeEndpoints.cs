@@ -111,7 +111,7 @@ public static class GeEndpoints
         {
             lock (store)
             {
-                rows.RemoveAll(r => key(r) == id);
+                if (rows.RemoveAll(r => key(r) == id) == 0) return Reply.Fail($"No existe un registro con la clave {id}.", All());
                 return Reply.Ok(All());
             }
         });

@@ -58,6 +58,20 @@ public class AccountTests
     }
 
     [Fact]
+    public async Task Register_with_a_taken_email_shows_the_servers_reason()
+    {
+        using var ctx = new ClientContext();
+        string email = await ctx.CreateAccount();
+        var cut = ctx.Render<Register>();
+        Type(cut, "Correo electrónico", email);
+        Type(cut, "Contraseña", "Secreta1");
+        Type(cut, "Confirmación de contraseña", "Secreta1");
+        cut.Find("form").Submit();
+
+        cut.WaitForAssertion(() => Assert.Contains("El usuario ya existe.", cut.Markup));
+    }
+
+    [Fact]
     public async Task Verify_accepts_a_token_once()
     {
         using var ctx = new ClientContext();

@@ -57,11 +57,12 @@ public class LayoutTests
     }
 
     [Fact]
-    public void OptionCheckBox_reports_a_change_once_and_drops_an_equal_value()
+    public void OptionCheckBox_shows_its_label_and_reports_a_change_once()
     {
         using var ctx = new ClientContext();
         var changes = new List<bool>();
-        var cut = ctx.Render<OptionCheckBox<bool>>(p => p.Add(x => x.CheckedChanged, value => changes.Add(value)));
+        var cut = ctx.Render<OptionCheckBox<bool>>(p => p.Add(x => x.CheckedChanged, value => changes.Add(value)).Add(x => x.Label, "Activo"));
+        Assert.Equal("Activo", cut.Find("label").TextContent);
 
         cut.Find("input").Change(true);
         cut.Find("input").Change(true);

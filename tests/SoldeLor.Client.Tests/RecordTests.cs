@@ -37,6 +37,8 @@ public class RecordTests
 
         await service.DeleteRecord(code);
         Assert.DoesNotContain(service.Records, r => r.CodigoCorporacion == code);
+        await Assert.ThrowsAsync<Exception>(() => service.UpdateRecord(new Corporacion { CodigoCorporacion = code, Nombre = "Sur" }));
+        await Assert.ThrowsAsync<Exception>(() => service.DeleteRecord(code));
     }
 
     [Fact]
@@ -57,6 +59,8 @@ public class RecordTests
 
         await service.DeleteRecord(code);
         Assert.DoesNotContain(service.Records, r => r.CodigoEmpresa == code);
+        await Assert.ThrowsAsync<Exception>(() => service.UpdateRecord(new Empresa { CodigoEmpresa = code, Nombre = "Dos" }));
+        await Assert.ThrowsAsync<Exception>(() => service.DeleteRecord(code));
     }
 
     [Fact]
@@ -78,6 +82,8 @@ public class RecordTests
 
         await service.DeleteRecord(id);
         Assert.DoesNotContain(service.Records, r => r.IdCorporacionUsuario == id);
+        await Assert.ThrowsAsync<Exception>(() => service.UpdateRecord(new CorporacionUsuario { IdCorporacionUsuario = id, IdUsuario = me, CodigoCorporacion = "C" }));
+        await Assert.ThrowsAsync<Exception>(() => service.DeleteRecord(id));
     }
 
     [Fact]
@@ -99,6 +105,8 @@ public class RecordTests
 
         await service.DeleteRecord(id);
         Assert.DoesNotContain(service.Records, r => r.IdEmpresaUsuario == id);
+        await Assert.ThrowsAsync<Exception>(() => service.UpdateRecord(new EmpresaUsuario { IdEmpresaUsuario = id, IdUsuario = me, CodigoEmpresa = "C" }));
+        await Assert.ThrowsAsync<Exception>(() => service.DeleteRecord(id));
     }
 
     [Fact]
@@ -115,6 +123,8 @@ public class RecordTests
 
         await service.DeleteRecord(id);
         Assert.DoesNotContain(service.Records, r => r.IdAdminstracionCorporacionUsuario == id);
+        await Assert.ThrowsAsync<Exception>(() => service.UpdateRecord(new AdminstracionCorporacionUsuario { IdAdminstracionCorporacionUsuario = id, IdUsuario = 7, CodigoCorporacion = "B" }));
+        await Assert.ThrowsAsync<Exception>(() => service.DeleteRecord(id));
     }
 
     [Fact]

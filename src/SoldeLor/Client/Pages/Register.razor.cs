@@ -50,6 +50,10 @@ public partial class Register
             popupMessage = "Su cuenta ha sido creada. Revise su correo electrónico y deberá seguir el enlace para activarla.";
             PopupVisible = true;
         }
+        else
+        {
+            message = response.Message;
+        }
     }
     private void HandleInvalidSubmit()
     {

@@ -112,9 +112,9 @@ public class Header : ComponentBase
             guest.AddAttribute(47, "class", "p-2 bd-highlight");
             guest.AddAttribute(48, Scope);
             guest.OpenElement(49, "a");
-            // The return URL is the current address relative to the base URI. For example, a
-            // current page at reports/1 under the base yields login?returnUrl=reports/1.
-            guest.AddAttribute(50, "href", "login?returnUrl=" + NavigationManager.ToBaseRelativePath(NavigationManager.Uri));
+            // The return URL is the current address relative to the base URI, escaped. For example, a
+            // current page at reports/1 under the base yields login?returnUrl=reports%2F1.
+            guest.AddAttribute(50, "href", "login?returnUrl=" + Uri.EscapeDataString(NavigationManager.ToBaseRelativePath(NavigationManager.Uri)));
             guest.AddAttribute(51, Scope);
             guest.AddContent(52, "Login");
             guest.CloseElement();

@@ -31,6 +31,7 @@ namespace SoldeLor.Client.Shared
             builder.AddAttribute(1, "InputId", id);
             builder.AddAttribute(2, "Checked", Checked);
             builder.AddAttribute(3, "CheckedChanged", EventCallback.Factory.Create<T>(this, OnCheckedChange));
+            builder.AddAttribute(4, "ChildContent", (RenderFragment)(label => label.AddContent(5, Label)));
             builder.CloseComponent();
         }
 

@@ -57,6 +57,10 @@ public class AdminstracionCorporacionUsuarioService : IAdminstracionCorporacionU
 	{
 		var result = await _http.PutAsJsonAsync("api/ge/adminstracioncorporacionusuario", record);
 		var response = await result.Content.ReadFromJsonAsync<ServiceResponse<List<AdminstracionCorporacionUsuario>>>();
+		if (response != null && !response.Success)
+		{
+			throw new Exception(response.Message);
+		}
 		Records = response!.Data!;
 		await GetRecords();
 	}
@@ -65,6 +69,10 @@ public class AdminstracionCorporacionUsuarioService : IAdminstracionCorporacionU
 	{
 		var result = await _http.DeleteAsync($"api/ge/adminstracioncorporacionusuario/{key}");
 		var response = await result.Content.ReadFromJsonAsync<ServiceResponse<List<AdminstracionCorporacionUsuario>>>();
+		if (response != null && !response.Success)
+		{
+			throw new Exception(response.Message);
+		}
 		Records = response!.Data!;
 		await GetRecords();
 	}

@@ -63,6 +63,10 @@ public class CorporacionService : ICorporacionService
 	{
 		var result = await _http.PutAsJsonAsync("api/ge/corporacion", record);
 		var response = await result.Content.ReadFromJsonAsync<ServiceResponse<List<Corporacion>>>();
+		if (response != null && !response.Success)
+		{
+			throw new Exception(response.Message);
+		}
 		// Update expects the server to always send a ServiceResponse body. Its list stays in
 		// Records only until the GetRecords call below returns data.
 		Records = response!.Data!;
@@ -73,6 +77,10 @@ public class CorporacionService : ICorporacionService
 	{
 		var result = await _http.DeleteAsync($"api/ge/corporacion/{key}");
 		var response = await result.Content.ReadFromJsonAsync<ServiceResponse<List<Corporacion>>>();
+		if (response != null && !response.Success)
+		{
+			throw new Exception(response.Message);
+		}
 		Records = response!.Data!;
 		await GetRecords();
 	}

@@ -61,6 +61,10 @@ public class CorporacionUsuarioService : ICorporacionUsuarioService
 	{
 		var result = await _http.PutAsJsonAsync("api/ge/corporacionusuario", record);
 		var response = await result.Content.ReadFromJsonAsync<ServiceResponse<List<CorporacionUsuario>>>();
+		if (response != null && !response.Success)
+		{
+			throw new Exception(response.Message);
+		}
 		// This reads the reply without a null check, so it depends on the server always sending a
 		// ServiceResponse body with data.
 		Records = response!.Data!;
@@ -71,6 +75,10 @@ public class CorporacionUsuarioService : ICorporacionUsuarioService
 	{
 		var result = await _http.DeleteAsync($"api/ge/corporacionusuario/{key}");
 		var response = await result.Content.ReadFromJsonAsync<ServiceResponse<List<CorporacionUsuario>>>();
+		if (response != null && !response.Success)
+		{
+			throw new Exception(response.Message);
+		}
 		Records = response!.Data!;
 		await GetRecords();
 	}

@@ -63,6 +63,10 @@ public class EmpresaService : IEmpresaService
 	{
 		var result = await _http.PutAsJsonAsync("api/ge/empresa", record);
 		var response = await result.Content.ReadFromJsonAsync<ServiceResponse<List<Empresa>>>();
+		if (response != null && !response.Success)
+		{
+			throw new Exception(response.Message);
+		}
 		Records = response!.Data!;
 		await GetRecords();
 	}
@@ -71,6 +75,10 @@ public class EmpresaService : IEmpresaService
 	{
 		var result = await _http.DeleteAsync($"api/ge/empresa/{key}");
 		var response = await result.Content.ReadFromJsonAsync<ServiceResponse<List<Empresa>>>();
+		if (response != null && !response.Success)
+		{
+			throw new Exception(response.Message);
+		}
 		Records = response!.Data!;
 		await GetRecords();
 	}

@@ -60,6 +60,10 @@ public class EmpresaUsuarioService : IEmpresaUsuarioService
 	{
 		var result = await _http.PutAsJsonAsync("api/ge/empresausuario", record);
 		var response = await result.Content.ReadFromJsonAsync<ServiceResponse<List<EmpresaUsuario>>>();
+		if (response != null && !response.Success)
+		{
+			throw new Exception(response.Message);
+		}
 		Records = response!.Data!;
 		await GetRecords();
 	}
@@ -70,6 +74,10 @@ public class EmpresaUsuarioService : IEmpresaUsuarioService
 		// api/ge/empresausuario/7.
 		var result = await _http.DeleteAsync($"api/ge/empresausuario/{key}");
 		var response = await result.Content.ReadFromJsonAsync<ServiceResponse<List<EmpresaUsuario>>>();
+		if (response != null && !response.Success)
+		{
+			throw new Exception(response.Message);
+		}
 		Records = response!.Data!;
 		await GetRecords();
 	}
