@@ -18,6 +18,14 @@ public class AccountTests
     static Task<bool> CanLogIn(ClientContext ctx, string email, string password) =>
         ctx.Get<IAuthService>().Login(new UserLogin { Email = email, Password = password }).ContinueWith(t => t.Result.Success);
 
+    static void SubmitRegistration(IRenderedComponent<Register> cut, string email, string confirmation)
+    {
+        Type(cut, "Correo electrónico", email);
+        Type(cut, "Contraseña", "Secreta1");
+        Type(cut, "Confirmación de contraseña", confirmation);
+        cut.Find("form").Submit();
+    }
+
     static IRenderedComponent<App> RenderApp(ClientContext ctx, string uri)
     {
         ctx.Get<NavigationManager>().NavigateTo(uri);
@@ -30,10 +38,7 @@ public class AccountTests
         using var ctx = new ClientContext();
         var cut = ctx.Render<Register>();
         string email = ClientContext.NewEmail();
-        Type(cut, "Correo electrónico", email);
-        Type(cut, "Contraseña", "Secreta1");
-        Type(cut, "Confirmación de contraseña", "Secreta1");
-        cut.Find("form").Submit();
+        SubmitRegistration(cut, email, "Secreta1");
 
         cut.WaitForAssertion(() => Assert.Contains("Su cuenta ha sido creada.", cut.Markup));
         Assert.StartsWith("http://localhost/verify/", ClientContext.MailedLink(email, "verify"));
@@ -47,10 +52,7 @@ public class AccountTests
         using var ctx = new ClientContext();
         var cut = ctx.Render<Register>();
         string email = ClientContext.NewEmail();
-        Type(cut, "Correo electrónico", email);
-        Type(cut, "Contraseña", "Secreta1");
-        Type(cut, "Confirmación de contraseña", "Otra");
-        cut.Find("form").Submit();
+        SubmitRegistration(cut, email, "Otra");
 
         Assert.Contains("Las contraseñas no coinciden.", cut.Markup);
         Assert.Contains("Ha sucedido un error.", cut.Markup);
@@ -63,10 +65,7 @@ public class AccountTests
         using var ctx = new ClientContext();
         string email = await ctx.CreateAccount();
         var cut = ctx.Render<Register>();
-        Type(cut, "Correo electrónico", email);
-        Type(cut, "Contraseña", "Secreta1");
-        Type(cut, "Confirmación de contraseña", "Secreta1");
-        cut.Find("form").Submit();
+        SubmitRegistration(cut, email, "Secreta1");
 
         cut.WaitForAssertion(() => Assert.Contains("El usuario ya existe.", cut.Markup));
     }
