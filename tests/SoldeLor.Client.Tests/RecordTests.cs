@@ -183,7 +183,7 @@ public class RecordTests
 
         cut.WaitForAssertion(() => Assert.Contains("\"Name\":\"P_ID_USUARIO\",\"Type\":\"System.Int32\",\"Value\":" + me, cut.Find(".dashboard-state").TextContent));
         Assert.Equal("12", cut.Find(".dashboard-id").TextContent);
-        Assert.Contains(store.Logs, l => l.IdUsuario == me && l.Forma == "12");
+        cut.WaitForAssertion(() => Assert.Contains(store.Logs, l => l.IdUsuario == me && l.Forma == "12"));
 
         var nav = ctx.Get<NavigationManager>();
         nav.NavigateTo("Tableros/13");
