@@ -192,9 +192,9 @@ namespace SoldeLor.Client.Pages
         /// </summary>
         private async Task HandleValidSubmit()
         {
-            var request = await AuthService.AssignPassword(Data);
+            var result = await AuthService.AssignPassword(Data);
 
-            if(request.Success)
+            if(result.Success)
             {
                 popupHeader = "Información";
                 popupMessage = "La contraseña ha sido actualizada.";
@@ -202,7 +202,7 @@ namespace SoldeLor.Client.Pages
             }
             else
             {
-                message = "Ha sucedido un error. " + request.Message + " No se pudo actualizar su contraseña.";
+                message = "Ha sucedido un error. " + result.Message + " No se pudo actualizar su contraseña.";
             }
         }
 

@@ -16,9 +16,9 @@ namespace SoldeLor.Client.Pages
     public class Dashboard : ComponentBase
     {
         [Inject]
-        private ILogUsuarioFormaService _logUsuarioForma { get; set; }
+        private ILogUsuarioFormaService LogUsuarioFormaService { get; set; }
         [Inject]
-        private AuthenticationStateProvider GetAuthenticationStateAsync { get; set; }
+        private AuthenticationStateProvider AuthenticationStateProvider { get; set; }
         [Inject]
         private NavigationManager NavManager { get; set; }
         [Parameter]
@@ -77,9 +77,9 @@ namespace SoldeLor.Client.Pages
         {
             // Remembers the dashboard id the page first opened with, so later parameter changes
             // can be detected.
-            tmpTablero = id_tablero;
+            initialIdTablero = id_tablero;
 
-            var state = await GetAuthenticationStateAsync.GetAuthenticationStateAsync();
+            var state = await AuthenticationStateProvider.GetAuthenticationStateAsync();
             // Matches on a claim type containing "nameidentifier", so both the short name and the
             // full URI form of the type are found. Only the first match is used.
             var userId = state.User.FindFirst(c => c.Type.Contains("nameidentifier"))?.Value;
@@ -87,10 +87,10 @@ namespace SoldeLor.Client.Pages
             int.TryParse(userId, out pIdUsuario);
 
             // Records one visit per component initialization.
-            await _logUsuarioForma.AddRecord(id_tablero);
+            await LogUsuarioFormaService.AddRecord(id_tablero);
         }
 
-        private string tmpTablero = string.Empty;
+        private string initialIdTablero = string.Empty;
 
         /// <summary>
         /// Blazor reuses this component when only the route id changes, so OnInitializedAsync would
@@ -99,7 +99,7 @@ namespace SoldeLor.Client.Pages
         /// </summary>
         protected override async Task OnParametersSetAsync()
         {
-            if (!string.IsNullOrWhiteSpace(tmpTablero) && tmpTablero != id_tablero)
+            if (!string.IsNullOrWhiteSpace(initialIdTablero) && initialIdTablero != id_tablero)
             {
                 ReloadPage();
             }
