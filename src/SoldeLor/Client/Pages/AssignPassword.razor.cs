@@ -17,7 +17,7 @@ namespace SoldeLor.Client.Pages
     /// Only signed-in users reach this page, so the password change applies to the account of the
     /// current session.
     /// </summary>
-    [Microsoft.AspNetCore.Authorization.Authorize]
+    [Authorize]
     [Route("/assign-password/")]
     public class AssignPassword : ComponentBase
     {

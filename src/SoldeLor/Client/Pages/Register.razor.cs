@@ -61,6 +61,6 @@ public partial class Register
     }
     private async Task PopupClosed()
     {
-        NavigationManager.NavigateTo($"/login", false, false);
+        NavigationManager.NavigateTo("/login", false, false);
     }
 }

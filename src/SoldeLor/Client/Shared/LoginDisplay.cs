@@ -51,7 +51,7 @@ namespace SoldeLor.Client.Shared
             builder.CloseComponent();
         }
 
-        private async Task LogOut(Microsoft.AspNetCore.Components.Web.MouseEventArgs args)
+        private async Task LogOut(MouseEventArgs args)
         {
             // Order matters here: the token is removed before the provider is asked for the state,
             // and navigation happens last.

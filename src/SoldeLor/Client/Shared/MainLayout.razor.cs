@@ -59,7 +59,7 @@ public class MainLayout : LayoutComponentBase, IDisposable
         builder.OpenComponent<DxLayoutBreakpoint>(0);
         // IsActive and IsActiveChanged form a two-way binding, so crossing the width limit runs
         // the IsMobileLayout setter and triggers a re-render.
-        builder.AddAttribute(1, "MaxWidth", (int?)1200);
+        builder.AddAttribute(1, "MaxWidth", 1200);
         builder.AddAttribute(2, "IsActive", IsMobileLayout);
         builder.AddAttribute(3, "IsActiveChanged", EventCallback.Factory.Create<bool>(this, value => IsMobileLayout = value));
         builder.CloseComponent();

@@ -39,7 +39,7 @@ public class NavMenu : ComponentBase
         };
         RenderFragment<AuthenticationState> treeView = context => tree => {
             tree.OpenComponent<DxTreeView>(7);
-            tree.AddAttribute(8, "Data", (System.Collections.IEnumerable)Data);
+            tree.AddAttribute(8, "Data", Data);
             tree.AddAttribute(9, "AllowSelectNodes", true);
             tree.AddAttribute(10, "CssClass", "app-sidebar");
             // Filtering starts after two typed characters and uses ParentBranch mode. FilterString

@@ -66,7 +66,7 @@ namespace SoldeLor.Client.Pages.Admin
             builder.AddAttribute(9, "Model", request);
             // Only OnValidSubmit is wired, so a submit with annotation errors shows the field
             // messages and never calls the service.
-            builder.AddAttribute(10, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, new Func<Task>(ChangeUserPassword)));
+            builder.AddAttribute(10, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, ChangeUserPassword));
             builder.AddAttribute(11, "ChildContent", (RenderFragment<EditContext>)(editContext => formBuilder =>
             {
                 // Without this validator the form has no rules and every submit counts as valid.
