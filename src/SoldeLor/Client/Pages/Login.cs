@@ -137,14 +137,12 @@ namespace SoldeLor.Client.Pages
 
         protected override void OnInitialized()
         {
+            var uri = NavigationManager.ToAbsoluteUri(NavigationManager.Uri);
+            // Only a returnUrl that resolves inside the app's base URI is kept; otherwise
+            // returnUrl stays empty and a successful login goes to the home page.
+            if (QueryHelpers.ParseQuery(uri.Query).TryGetValue("returnUrl", out var url) && IsLocalUrl(url))
             {
-                var uri = NavigationManager.ToAbsoluteUri(NavigationManager.Uri);
-                // Only a returnUrl that resolves inside the app's base URI is kept; otherwise
-                // returnUrl stays empty and a successful login goes to the home page.
-                if (QueryHelpers.ParseQuery(uri.Query).TryGetValue("returnUrl", out var url) && IsLocalUrl(url))
-                {
-                    returnUrl = url;
-                }
+                returnUrl = url;
             }
         }
 

@@ -177,7 +177,7 @@ public class Header : ComponentBase
     private async Task LogOut(MouseEventArgs args)
     {
         await LocalStorage.RemoveItemAsync("authToken");
-        var authState = await AuthenticationStateProvider.GetAuthenticationStateAsync();
+        await AuthenticationStateProvider.GetAuthenticationStateAsync();
         NavigationManager.NavigateTo("", forceLoad: false, replace: false);
     }
 }

@@ -194,7 +194,7 @@ public class MainLayout : LayoutComponentBase, IDisposable
     private async Task Logout()
     {
         await LocalStorage.RemoveItemAsync("authToken");
-        var authState = await AuthenticationStateProvider.GetAuthenticationStateAsync();
+        await AuthenticationStateProvider.GetAuthenticationStateAsync();
         NavigationManager.NavigateTo("", forceLoad: false, replace: false);
     }
     /// <summary>

@@ -101,7 +101,7 @@ public class ThemeSwitcherSideView : ComponentBase
             foreach(string url in themeItem.StylesheetLinkUrl) {
                 await JSRuntime.InvokeVoidAsync("fetch", url, new { method = "GET", mode = "no-cors" });
             }
-            await Task.WhenAll(new Task[] { ActiveThemeChanged.InvokeAsync(themeItem), VisibleChanged.InvokeAsync(false) });
+            await Task.WhenAll(ActiveThemeChanged.InvokeAsync(themeItem), VisibleChanged.InvokeAsync(false));
         }
     }
 }
